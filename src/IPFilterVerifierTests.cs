@@ -1,0 +1,10 @@
+namespace IPFilterTests
+{
+    public  class IPFilterVerifierTests
+    {
+        public void Tests()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Text;
+using System.Security.Cryptography;
+
+namespace IPFilterTests
+{
+	public static class RandomUtil
+	{
+		static readonly char[] _randomStringValues = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789".ToCharArray();
+
+		public static string CreateRandomString(int length)
+		{
+			return CreateRandomString(length, _randomStringValues);
+		}
+
+		public static string CreateRandomString(int length, char[] values)
+		{
+			int seed = GetSeed();
+			Random r = new Random(seed);
+			char[] cs = new char[length];
+			int charListLength = values.Length;
+
+			for (int i = 0; i < cs.Length; i++)
+			{
+				cs[i] = values[r.Next(0, charListLength - 1)];
+			}
+
+			return new string(cs);
+		}
+
+		private static int GetSeed()
+		{
+			byte[] rnd = new byte[4];
+			RandomNumberGenerator generator = RandomNumberGenerator.Create();
+			generator.GetBytes(rnd);
+			return ((int)rnd[0]) | (((int)rnd[1]) << 8) | (((int)rnd[2]) << 16) | (((int)rnd[3]) << 24);
+		}
+	}
+}

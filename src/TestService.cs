@@ -1,0 +1,12 @@
+using System.ServiceModel;
+
+namespace IPFilterTests
+{
+	public class TestService : ITestService
+	{
+		public object Test()
+		{
+			return "test";
+		}
+	}
+}
