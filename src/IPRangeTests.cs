@@ -59,6 +59,15 @@ namespace IPFilterTests
 		}
 
 		[TestMethod]
+		public void TestParseRefusesOtherForms()
+		{
+			foreach (string value in new[] { "10.1.1", "10.1.1.256", "10.1.x.1", "10.*.0.0/16", "10.0.0.0/33", "10.0.0.0/8/8" })
+			{
+				Assert.ThrowsException<FormatException>(() => IPRange.Parse(value), value);
+			}
+		}
+
+		[TestMethod]
 		public void TestGetAddresses()
 		{
 			IPRange range = IPRange.Parse("192.168.0.0/24");
