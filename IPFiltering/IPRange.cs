@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
+using System.Net.Sockets;
 
 namespace IPFiltering
 {
@@ -78,7 +79,8 @@ namespace IPFiltering
 
 		public bool IsMatch(IPAddress address)
 		{
-			return (ToNetworkOrder(address) & _mask) == _address;
+			// an IPv6 address matches only when it is an IPv4 address mapped into IPv6 (::ffff:127.0.0.1)
+			return (address.AddressFamily == AddressFamily.InterNetwork || address.IsIPv4MappedToIPv6) && (ToNetworkOrder(address) & _mask) == _address;
 		}
 
 		/// <summary>
@@ -167,7 +169,7 @@ namespace IPFiltering
 
 		private static uint ToNetworkOrder(IPAddress address)
 		{
-			byte[] bytes = address.GetAddressBytes();
+			byte[] bytes = (address.IsIPv4MappedToIPv6 ? address.MapToIPv4() : address).GetAddressBytes();
 			return (uint)(bytes[0] << 24 | bytes[1] << 16 | bytes[2] << 8 | bytes[3]);
 		}
 

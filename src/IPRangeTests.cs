@@ -24,6 +24,11 @@ namespace IPFilterTests
 			range = IPRange.Parse("192.168.1.0/24");
 			Assert.IsTrue(range.IsMatch(IPAddress.Parse("192.168.1.1")));
 			Assert.IsFalse(range.IsMatch(IPAddress.Parse("192.68.12.1")));		
+
+			// an IPv4 address mapped into IPv6 is matched as IPv4; another IPv6 address matches no IPv4 range
+			range = IPRange.Parse("32.1.13.184");
+			Assert.IsTrue(range.IsMatch(IPAddress.Parse("::ffff:32.1.13.184")));
+			Assert.IsFalse(range.IsMatch(IPAddress.Parse("2001:db8::1")));
 		}
 
 		[TestMethod]
