@@ -17,13 +17,13 @@ namespace IPFilterTests
 		private BindingType _bindingType;
 		private String _filterName;
 		private ServiceHost _host;
-		private IPFilterType _exceptedResult;
+		private IPFilterType _expectedResult;
 		private EndpointAddress _address;
 
-		public IPFilterServiceBehaviorTests(BindingType bindingType, String filterName, IPFilterType exceptedResult)
+		public IPFilterServiceBehaviorTests(BindingType bindingType, String filterName, IPFilterType expectedResult)
 		{
 			_bindingType = bindingType;
-			_exceptedResult = exceptedResult;
+			_expectedResult = expectedResult;
 			_filterName = filterName;
 		}
 
@@ -53,7 +53,7 @@ namespace IPFilterTests
 			TestServiceClient client = new TestServiceClient(GetBinding(_bindingType), _address);
 			client.Open();
 			
-			if (_exceptedResult == IPFilterType.Deny)
+			if (_expectedResult == IPFilterType.Deny)
 			{
 				action = () => Assert.IsNotNull(client.Test());
 				TestUtil.TestException(action, typeof(Exception));
