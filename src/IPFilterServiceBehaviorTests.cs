@@ -48,15 +48,12 @@ namespace IPFilterTests
 		[TestMethod]
 		public void TestFilter()
 		{
-			Action action = null;
-
 			TestServiceClient client = new TestServiceClient(GetBinding(_bindingType), _address);
 			client.Open();
 			
 			if (_expectedResult == IPFilterType.Deny)
 			{
-				action = () => Assert.IsNotNull(client.Test());
-				TestUtil.TestException(action, typeof(Exception));
+				TestUtil.TestException(() => Assert.IsNotNull(client.Test()), typeof(Exception));
 			}
 			else
 			{

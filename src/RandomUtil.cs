@@ -33,7 +33,7 @@ namespace IPFilterTests
 			byte[] rnd = new byte[4];
 			RandomNumberGenerator generator = RandomNumberGenerator.Create();
 			generator.GetBytes(rnd);
-			return ((int)rnd[0]) | (((int)rnd[1]) << 8) | (((int)rnd[2]) << 16) | (((int)rnd[3]) << 24);
+			return rnd[0] | (rnd[1] << 8) | (rnd[2] << 16) | (rnd[3] << 24);
 		}
 	}
 }
